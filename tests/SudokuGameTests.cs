@@ -22,27 +22,17 @@ namespace SLSudoku.Tests
             SudokuSolver sudoku = new SudokuSolver();
             sudoku.GeneratePuzzle(level);
 
-            int blanks = 0;
-            for (int row = 0; row < 9; row++)
+            foreach (SudokuCell cell in AllCells(sudoku))
             {
-                for (int column = 0; column < 9; column++)
-                {
-                    SudokuCell cell = sudoku.GetCell(row, column);
-                    bool blank = cell.Value == 0;
-                    Assert.Equal(blank, cell.IsUserCell);
-                    Assert.Equal(blank, sudoku.GetCell(8 - row, 8 - column).Value == 0);
-                    if (blank)
-                    {
-                        blanks++;
-                    }
-                }
+                Assert.Equal(cell.Value == 0, cell.IsUserCell);
+                Assert.Equal(cell.Value == 0, sudoku.GetCell(8 - cell.Row, 8 - cell.Column).Value == 0);
             }
-            Assert.InRange(blanks, minBlanks, maxBlanks);
+            Assert.InRange(AllCells(sudoku).Count(cell => cell.Value == 0), minBlanks, maxBlanks);
 
             if (level < 4)
             {
                 Assert.True(sudoku.SolvePuzzle());
-                AssertEachCellHoldsItsRecommendedValue(sudoku);
+                Assert.All(AllCells(sudoku), cell => Assert.Equal(cell.RecommendedValue, cell.Value));
             }
             else
             {
@@ -150,14 +140,6 @@ namespace SLSudoku.Tests
             foreach (SudokuCell cell in AllCells(sudoku).Where(cell => cell.IsUserCell))
             {
                 cell.Value = cell.RecommendedValue;
-            }
-        }
-
-        private static void AssertEachCellHoldsItsRecommendedValue(SudokuSolver sudoku)
-        {
-            foreach (SudokuCell cell in AllCells(sudoku))
-            {
-                Assert.Equal(cell.RecommendedValue, cell.Value);
             }
         }
 

@@ -313,18 +313,14 @@ namespace SLSudoku
 
                                     if (!finished)
                                     {
-                                        finished = LookForTripletsInGroups(Columns());
+                                        finished = LookForPairsInGroups(Columns());
 
                                         if (IsPuzzleSolved())
                                             return true;
 
                                         if (!finished)
                                         {
-                                            // Uses the same step as a few steps earlier and
-                                            // repeats Columns triplets again after Rows; with no
-                                            // placement in between these repeats cannot place
-                                            // anything new.
-                                            finished = LookForPairsInGroups(MiniGrids());
+                                            finished = LookForTripletsInGroups(MiniGrids());
                                             if (IsPuzzleSolved())
                                                 return true;
 

@@ -96,10 +96,6 @@ namespace SLSudoku
         private void Button_Click(object sender, RoutedEventArgs e)
         {
             Button button = sender as Button;
-            // The bold weight is set before the previous button is reset, so clicking the same
-            // button twice leaves it normal weight while it stays selected with its shadow and
-            // background.
-            button.FontWeight = FontWeights.Bold;
             if (_lastSelection != null)
             {
                 _lastSelection.FontWeight = FontWeights.Normal;
@@ -107,6 +103,9 @@ namespace SLSudoku
                 // ClearValue restores the style's background rather than fixing a new colour.
                 _lastSelection.ClearValue(Control.BackgroundProperty);
             }
+            // Set after the previous button is reset, so clicking the same button twice keeps it
+            // bold.
+            button.FontWeight = FontWeights.Bold;
             _lastSelection = button;
             _lastSelection.Effect = new DropShadowEffect()
             {
@@ -247,9 +246,9 @@ namespace SLSudoku
                 return;
 
             gameBoard.IsEnabled = false;
-            // Banks the time as of the last tick, so up to one second of play since then is not
-            // counted.
-            _elapsedTime = _gameTime;
+            // Banks the play since the last resume as of now, not as of the last tick, whose time
+            // may still be the previous game's.
+            _elapsedTime += DateTime.Now - _referenceTime;
             _paused = true;
 
             if (blur)

@@ -21,7 +21,7 @@ namespace SLSudoku
         /// <summary>
         /// Slot i holds candidate i+1, laid out in a 3x3 grid.
         /// </summary>
-        private TextBlock[] _candicateTextBlocks = new TextBlock[9];
+        private TextBlock[] _candidateTextBlocks = new TextBlock[9];
         private TextBlock _valueTextBlock = new TextBlock();
 
         /// <summary>
@@ -49,7 +49,7 @@ namespace SLSudoku
                 candidateTextBlock.HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
                 candidateTextBlock.VerticalAlignment = System.Windows.VerticalAlignment.Center;
                 LayoutRoot.Children.Add(candidateTextBlock);
-                _candicateTextBlocks[i] = candidateTextBlock;
+                _candidateTextBlocks[i] = candidateTextBlock;
             }
 
             _valueTextBlock.SetValue(Grid.RowProperty, 0);
@@ -96,7 +96,7 @@ namespace SLSudoku
                 {
                     // Candidates must be 1 to 9; any other value falls outside the array and
                     // throws.
-                    _candicateTextBlocks[this.SudokuCell.Candidates[i] - 1].Text = this.SudokuCell.Candidates[i].ToString();
+                    _candidateTextBlocks[this.SudokuCell.Candidates[i] - 1].Text = this.SudokuCell.Candidates[i].ToString();
                 }
             }
             else
@@ -118,7 +118,7 @@ namespace SLSudoku
         /// </summary>
         private void ClearCell()
         {
-            foreach (var candidateTextBlock in _candicateTextBlocks)
+            foreach (var candidateTextBlock in _candidateTextBlocks)
             {
                 candidateTextBlock.Text = string.Empty;
             }

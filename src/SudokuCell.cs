@@ -8,7 +8,7 @@ namespace SLSudoku
     {
         private int _value;
 
-        private int _recomendedValue;
+        private int _recommendedValue;
         private List<int> _candidates = new List<int>();
         public List<int> Candidates
         {
@@ -22,14 +22,14 @@ namespace SLSudoku
             set {
                 _value = value;
 
-                if (_value != 0 && _recomendedValue == 0)
-                    _recomendedValue = value;
+                if (_value != 0 && _recommendedValue == 0)
+                    _recommendedValue = value;
             }
         }
 
         public int RecommendedValue 
         {
-            get { return _recomendedValue; }
+            get { return _recommendedValue; }
         }
 
         public bool IsUserCell { get; set; }
@@ -40,7 +40,7 @@ namespace SLSudoku
         public void Reset()
         {
             _value = 0;
-            _recomendedValue = 0;
+            _recommendedValue = 0;
             _candidates.Clear();
             this.IsUserCell = false;
         }

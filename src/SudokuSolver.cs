@@ -91,7 +91,7 @@ namespace SLSudoku
                 int column = Helper.GetRandomNumber(0, 9);
 
                 SudokuCell cell = GetCell(row, column);
-                SudokuCell mirrorcell = GetCell(8 - row, 8 - column);
+                SudokuCell mirrorCell = GetCell(8 - row, 8 - column);
 
                 // Only filled cells count, so a pair already cleared is skipped and never counted
                 // twice.
@@ -103,9 +103,9 @@ namespace SLSudoku
                     // every such cell again after the solver has run.
                     cell.IsUserCell = true;
 
-                    mirrorcell.Value = 0;
-                    mirrorcell.ClearCandidates();
-                    mirrorcell.IsUserCell = true;
+                    mirrorCell.Value = 0;
+                    mirrorCell.ClearCandidates();
+                    mirrorCell.IsUserCell = true;
 
                     count -= 2;
                 }

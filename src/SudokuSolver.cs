@@ -383,17 +383,17 @@ namespace SLSudoku
             for (int r = 0; r < 9; r++)
             {
                 // look down the column for values to remove
-                SudokuCell c = GetCell(r, column);
-                if (c.Value != 0)
-                    candidateValuesList.Remove(c.Value);
+                SudokuCell columnCell = GetCell(r, column);
+                if (columnCell.Value != 0)
+                    candidateValuesList.Remove(columnCell.Value);
             }
 
             for (int c = 0; c < 9; c++)
             {
                 // look across the row for values to remove
-                SudokuCell r = GetCell(row, c);
-                if (r.Value != 0)
-                    candidateValuesList.Remove(r.Value);
+                SudokuCell rowCell = GetCell(row, c);
+                if (rowCell.Value != 0)
+                    candidateValuesList.Remove(rowCell.Value);
             }
 
             // look accross the 3 X 3 grid for values to exclude
@@ -403,9 +403,9 @@ namespace SLSudoku
             {
                 for (int c = colStart; c < colStart + 3; c++)
                 {
-                    SudokuCell cell3 = GetCell(r, c);
-                    if (cell3.Value != 0)
-                        candidateValuesList.Remove(cell3.Value);
+                    SudokuCell boxCell = GetCell(r, c);
+                    if (boxCell.Value != 0)
+                        candidateValuesList.Remove(boxCell.Value);
                 }
             }
 

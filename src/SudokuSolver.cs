@@ -194,7 +194,7 @@ namespace SLSudoku
                         }
                     }
                 }
-                catch (InvalidOperationException e) // restart board if puzzle can not be solved
+                catch (InvalidOperationException) // restart board if puzzle can not be solved
                 {
                     InitializeCells();
                 }
@@ -223,7 +223,7 @@ namespace SLSudoku
                     {
                         isValid = SolvePuzzle();
                     }
-                    catch (InvalidOperationException e)
+                    catch (InvalidOperationException)
                     {
                         isValid = false;
                     }

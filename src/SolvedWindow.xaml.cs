@@ -18,7 +18,6 @@ namespace SLSudoku
             // Builds the XAML layout before the title is set, so this title replaces any title set
             // in the markup.
             InitializeComponent();
-            // The title is assigned in code here, so it overrides whatever the XAML declares.
             this.Title = "Solved";
         }
 
